@@ -1,0 +1,12 @@
+using UnityEngine;
+using static GameController;
+
+/// <summary>
+/// The recompensa counts toward the Tarefas total only once concluido is true.
+/// </summary>
+public class Polimento : MonoBehaviour
+{
+    public bool concluido;
+    public int recompensa;
+
+}
