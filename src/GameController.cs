@@ -357,7 +357,7 @@ public class GameController : MonoBehaviour
             {
                 GameObject hitObject = hit.collider.gameObject;
                 if (hitObject.GetComponent<DescarregarCarga>()){
-                    
+                    gameController.MostrarMenuBotaoDireito(hitObject.transform);
                 }
                 
             }

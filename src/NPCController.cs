@@ -263,9 +263,9 @@ public class NPCController : MonoBehaviour
 
     private bool IdentificaNPCAFrente()
     {
-        // Probes a 0.5 radius sphere one unit behind transform.forward and one up;
+        // Probes a 0.5 radius sphere one unit ahead along transform.forward and one up;
         // OnDrawGizmosSelected draws the same sphere.
-        Collider[] maxcolliders = Physics.OverlapSphere(transform.position - transform.forward + transform.up, 0.5f);
+        Collider[] maxcolliders = Physics.OverlapSphere(transform.position + transform.forward + transform.up, 0.5f);
 
         foreach (Collider hitcollider in maxcolliders)
         {
@@ -336,6 +336,6 @@ public class NPCController : MonoBehaviour
     void OnDrawGizmosSelected()
     {
         Gizmos.color = Color.yellow;
-        Gizmos.DrawWireSphere(transform.position - transform.forward + transform.up, 0.5f);
+        Gizmos.DrawWireSphere(transform.position + transform.forward + transform.up, 0.5f);
     }
 }
