@@ -44,6 +44,9 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Clone(original, parent, true);
         public static void Destroy(Object obj) => Engine.Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
+
+        public static T[] FindObjectsOfType<T>() where T : Component =>
+            Engine.components.OfType<T>().Where(c => !c.destroyed && c.gameObject.activeInHierarchy).ToArray();
     }
 
     public sealed class GameObject : Object
@@ -216,7 +219,7 @@ namespace UnityEngine
         {
             for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic && !f.IsNotSerialized && !f.IsInitOnly) || f.IsDefined(typeof(SerializeField)))
+                    if ((f.IsPublic && !f.IsInitOnly) || f.IsDefined(typeof(SerializeField)))
                         yield return f;
         }
 
