@@ -33,7 +33,6 @@ namespace UnityEngine
         public void SetFloat(string propertyName, float value) => properties[propertyName] = value;
         public void SetTexture(string propertyName, Texture value) => properties[propertyName] = value;
         public Color GetColor(string propertyName) => properties.TryGetValue(propertyName, out object v) ? (Color)v : default;
-        public float GetFloat(string propertyName) => properties.TryGetValue(propertyName, out object v) ? (float)v : 0f;
     }
 
     public class MeshRenderer : Component
@@ -68,7 +67,6 @@ namespace UnityEngine
         public AnimationClip clip;
 
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
             new AnimatorStateInfo { normalizedTime = clip == null || clip.length <= 0f ? 0f : time / clip.length };
 

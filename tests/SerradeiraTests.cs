@@ -22,7 +22,8 @@ public class SerradeiraTests : TesteDeJogo
         Assert.False(Serra.GetChild(4).GetComponent<Animator>().enabled);
         Assert.Equal(1, RecursoDe(Serradeira, Tipo.Galho).quantidade);
         Assert.Equal(1, RecursoDe(Serradeira, Tipo.Madeira).quantidade);
-        Assert.Contains("Canvas/InventarioEstrutura/Conteudo/Slot(Clone)/Qtd: 1", Tela);
+        Assert.Equal("1", RecursoDe(Serradeira, Tipo.Madeira).slotInventarioUI.textQtd.text);
+        Assert.True(RecursoDe(Serradeira, Tipo.Madeira).slotInventarioUI.transform.parent == Inventario.inventario.contentEstrutura);
     }
 
     [Fact]
