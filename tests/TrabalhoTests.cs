@@ -14,6 +14,8 @@ public class TrabalhoTests : TesteDeJogo
         Assert.Contains("Consertar pressione R", Tela);
         Assert.Equal(2, Player.player.transfMaoDireita.childCount);
         Assert.Equal(0.5f, item.porcentagemReparo, 2);
+        Transform barra = GameObject.Find("Canvas").transform.Find("InventarioEstrutura").Find("BarraProgresso");
+        Assert.InRange(barra.GetChild(1).GetComponent<UnityEngine.UI.Image>().fillAmount, 0.45f, 0.5f);
         Rodar("R *105", "*2");
         Assert.False(item.isBroken);
         Assert.True(item.tarefas.tarefaReparo.reparado);
