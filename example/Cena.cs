@@ -26,6 +26,7 @@ public static class Cena
         // Jogador
         GameObject jogador = Novo("Player");
         jogador.tag = "Player";
+        jogador.layer = 3; // o raio do botao direito (mascara -9) passa pelo jogador
         Player player = jogador.AddComponent<Player>();
         Inventario inventario = jogador.AddComponent<Inventario>();
         jogador.AddComponent<Rigidbody>();
