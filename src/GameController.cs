@@ -227,6 +227,7 @@ public class GameController : MonoBehaviour
         CarteiraPlayer += valor;
         textCarteiraPlayer.text = "Grana: " + CarteiraPlayer.ToString();
         // Spawns a floating text copy for each change in money.
+        textMensagemEvento.SetActive(true);
         GameObject gameObject = Instantiate(textMensagemEvento, CanvasUI);
         gameObject.GetComponent<Text>().text = valor.ToString() + "+";
         gameObject.GetComponent<Text>().color = new Color(240f / 255f, 240f/255, 120f/255f); //amarelinho decepcionad

@@ -59,6 +59,7 @@ public class ClientesTests : TesteDeJogo
         Assert.Contains("Devolver ao cliente aperte E", Tela);
         Assert.Contains("Cliente(Clone)/Fala: Eba, obrigado!", Tela);
         Assert.Contains("Canvas/Grana: Grana: 45", Tela);
+        Assert.Contains("Canvas/MensagemEvento(Clone): 45+", Tela);
         Assert.True(cliente.voltarTrajeto);
         Rodar("*100");
         Assert.Equal("Grana: 45", GameController.gameController.textCarteiraPlayer.text);
