@@ -25,7 +25,8 @@ public class Construcao : MonoBehaviour {
         // the cell border are not counted.
         hitColliders = Physics.OverlapBox(transform.position, new Vector3(.49f, .49f, .49f));
         // The loop returns on the first blocking hit; later colliders cannot turn it back to OK.
-        // With no overlaps at all, colour and espacoOK keep their last values.
+        // With no overlaps at all, espacoOK follows posEstrutura and the colour keeps its last value.
+        espacoOK = posEstrutura != null;
         foreach (var hitCollider in hitColliders) {
             if (hitCollider.CompareTag("Descarregar_Carga") || posEstrutura == null){
                 materialFicticio.color = new Color(1f, 0f, 0f, 0.5f);

@@ -90,12 +90,11 @@ public class Estrutura : MonoBehaviour
     }
     void Bancada(){
         if (tipoEstrutura == GameController.Estrutura.Bancada){
-            // Interaction requires an open structure in the inventory; every Bancada reacts to the
-            // open one's type, not to whether it is this one.
+            // Interaction requires this Bancada to be the open structure in the inventory.
             if (Inventario.inventario.estrutura == null){
                 return;
             }
-            if (Inventario.inventario.estrutura.tipoEstrutura == GameController.Estrutura.Bancada){
+            if (Inventario.inventario.estrutura == this){
                 DescarregarCarga cargaEstrutura = GetComponent<DescarregarCarga>();
                 if (cargaEstrutura.item == null){
                     return;
@@ -130,7 +129,7 @@ public class Estrutura : MonoBehaviour
             int? nDaLista;
             // Galho is the only resource the saw accepts; nDaLista is not used after this check.
             if (VerificaSeContemRecursoEstrutura(GameController.Recurso.Galho, out nDaLista)){ //verifica se tem galho dentro apenas
-                if (Inventario.inventario.estrutura.tipoEstrutura == GameController.Estrutura.Serradeira){
+                if (Inventario.inventario.estrutura == this){
                     // A new cut can only be started after the previous animation has finished.
                     if (slotPrefabEstrutura.GetChild(0).GetComponent<Serradeira>().boolAnimacaoTerminou){
                         GameController.gameController.EnviarMensagemRegra("Aperte E para cortar material");
@@ -160,10 +159,8 @@ public class Estrutura : MonoBehaviour
             else{
                 GameController.gameController.EnviarMensagemRegra("Aperte R para polir");
                 if (Input.GetKeyDown(KeyCode.R)){
-                    // Polishing switches on the machine of the currently open structure, which may
-                    // differ from this one.
-                    if (!Inventario.inventario.estrutura.slotPrefabEstrutura.GetChild(0).GetComponent<MaquinaPolir>().ligar){
-                        Inventario.inventario.estrutura.slotPrefabEstrutura.GetChild(0).GetComponent<MaquinaPolir>().ligar = true;
+                    if (!slotPrefabEstrutura.GetChild(0).GetComponent<MaquinaPolir>().ligar){
+                        slotPrefabEstrutura.GetChild(0).GetComponent<MaquinaPolir>().ligar = true;
                     }
                 }
             }
@@ -187,7 +184,7 @@ public class Estrutura : MonoBehaviour
                 if (!slotPrefabEstrutura.GetChild(0).GetComponent<MaquinaPintar>().isPainted){
                     GameController.gameController.EnviarMensagemRegra("Aperte R para pintar");
                     if (Input.GetKeyDown(KeyCode.R)){
-                        Inventario.inventario.estrutura.slotPrefabEstrutura.GetChild(0).GetComponent<MaquinaPintar>().isPainted = true;
+                        slotPrefabEstrutura.GetChild(0).GetComponent<MaquinaPintar>().isPainted = true;
                     }
                 }
             }

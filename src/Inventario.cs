@@ -94,10 +94,12 @@ public class Inventario : MonoBehaviour
             else
             {
                 // Looking at something that is not a structure, or at nothing, drops the reference
-                // and hides the structure panel. The player panel stays as it is.
+                // and hides the structure panel, destroying its slots as F does. The player panel
+                // stays as it is.
                 estrutura = null;
                 abrirInventarioEstrutura = false;
                 UIInventarioEstrutura.SetActive(abrirInventarioEstrutura);
+                ApagarTodosUIContentEstrutura();
             }
         }
         else
@@ -105,6 +107,7 @@ public class Inventario : MonoBehaviour
             estrutura = null;
             abrirInventarioEstrutura = false;
             UIInventarioEstrutura.SetActive(abrirInventarioEstrutura);
+            ApagarTodosUIContentEstrutura();
         }
     }
 
@@ -122,8 +125,8 @@ public class Inventario : MonoBehaviour
                 r.quantidade += Recurso.quantidade;
                 r.slotInventarioUI.textQtd.text = r.quantidade.ToString();
             
-                // The loop keeps iterating after Remove. It is safe only because a matching type
-                // should appear once in the list.
+                // A matching type appears once in the list, so the loop stops after it (the stack
+                // may have been removed).
                 if (r.quantidade == 0){
                     Destroy(r.slotInventarioUI.gameObject);
                     Destroy(r.gameObject);
@@ -138,6 +141,7 @@ public class Inventario : MonoBehaviour
                     slotSelecionadoEstrutura = null;
                 }
                 recursoJaExisteNoInventario = true;
+                break;
             }   
         }
         if(recursoJaExisteNoInventario){
@@ -184,6 +188,7 @@ public class Inventario : MonoBehaviour
             
                 if (r.quantidade == 0){
                     Destroy(r.slotInventarioUI.gameObject);
+                    Destroy(r.gameObject);
                     estrutura.listaRecursos.Remove(r);
                 }
                 // On a merge, the player's copy is removed and destroyed, because its quantity now
@@ -192,16 +197,20 @@ public class Inventario : MonoBehaviour
                 Destroy(Recurso.slotInventarioUI.gameObject);
                 Destroy(Recurso.gameObject);
                 recursoJaExisteNoInventario = true;
+                break;
             }
         }
         if(recursoJaExisteNoInventario){
             UIMostraTarefas();
         }else{
             // A new type: the existing slot UI is moved to the structure panel and flagged with
-            // btnUIEstrutura, so it is not rebuilt.
+            // btnUIEstrutura. With that panel closed it is destroyed, as closing does, and opening
+            // rebuilds it.
             Recurso recurso = Recurso;
             SlotInventarioUI sItemPlayer = Recurso.slotInventarioUI;
             sItemPlayer.transform.SetParent(contentEstrutura);
+            if(!abrirInventarioEstrutura)
+                Destroy(sItemPlayer.gameObject);
             recurso.slotInventarioUI = sItemPlayer;
             recurso.transform.SetParent(estrutura.transfInventario);
             sItemPlayer.recurso = recurso;

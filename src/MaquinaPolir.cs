@@ -23,9 +23,7 @@ public class MaquinaPolir : MonoBehaviour
     {
         if(ligar)
         {
-            // Adds the current x and z back each frame, not just speedRotate on y.
-            boinaGiratoria.localEulerAngles += new Vector3(boinaGiratoria.localEulerAngles.x, 
-            speedRotate, boinaGiratoria.localEulerAngles.z);
+            boinaGiratoria.localEulerAngles += new Vector3(0f, speedRotate, 0f);
             timer += Time.deltaTime;
             if(timer >= timeToEnd)
             {

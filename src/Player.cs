@@ -187,7 +187,7 @@ public class Player : MonoBehaviour
                         npcScript.item = null;
                         break;
                     }
-                    else if (carryingObjects && npcScript.item == null)
+                    else if (itemNaMao != null && npcScript.item == null)
                     {
 
 
@@ -275,7 +275,7 @@ public class Player : MonoBehaviour
         {
             if (hit.collider.CompareTag("Descarregar_Carga"))
             {
-                if (hit.collider.GetComponent<DescarregarCarga>().item == null && carryingObjects)
+                if (hit.collider.GetComponent<DescarregarCarga>().item == null && itemNaMao != null)
                 {
                     GameController.gameController.EnviarMensagemRegra("Colocar item aperte E");
                     if (Input.GetKeyDown(KeyCode.E))
@@ -496,7 +496,7 @@ public class Player : MonoBehaviour
                         //NAO TEM CIMENTO NO PISO SUFICIENTE, BORA COLOCAR OS CIMENTOS
                     }
                 }
-
+                break;
             }
         }
     }

@@ -120,9 +120,9 @@ public class Serradeira : MonoBehaviour
         {
             // se ja existe madeira no container estrutura, aumenta o contador dela em +1
             estrutura.listaRecursos[slotMadeira.Value].quantidade += 1;
-            // Slots exist only while the Serradeira inventory is open; otherwise slotInventarioUI
+            // Slots exist only while this saw's inventory is open; otherwise slotInventarioUI
             // can be null.
-            if (Inventario.inventario.abrirInventarioEstrutura && Inventario.inventario.estrutura.tipoEstrutura == GameController.Estrutura.Serradeira)
+            if (Inventario.inventario.abrirInventarioEstrutura && Inventario.inventario.estrutura == estrutura)
             {
                 estrutura.listaRecursos[slotMadeira.Value].slotInventarioUI.textQtd.text = estrutura.listaRecursos[slotMadeira.Value].quantidade.ToString();
             }
@@ -136,7 +136,7 @@ public class Serradeira : MonoBehaviour
             r.tipoRecurso = GameController.Recurso.Madeira;
             estrutura.listaRecursos.Add(r);
             // With the panel closed no slot is made and r.slotInventarioUI stays unset.
-            if (Inventario.inventario.abrirInventarioEstrutura && Inventario.inventario.estrutura.tipoEstrutura == GameController.Estrutura.Serradeira)
+            if (Inventario.inventario.abrirInventarioEstrutura && Inventario.inventario.estrutura == estrutura)
             {
                 GameObject itemSlot = Instantiate(GameController.gameController.slotInventarioUIPrefab, Inventario.inventario.contentEstrutura);
                 itemSlot.GetComponent<SlotInventarioUI>().recurso = r;

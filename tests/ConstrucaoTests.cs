@@ -38,6 +38,28 @@ public class ConstrucaoTests : TesteDeJogo
     }
 
     [Fact]
+    public void MoverEstrutura_SemNadaSobOFantasmaSoOPontoDeConstrucaoValeOLugar()
+    {
+        GameObject.Find("Chao").GetComponent<BoxCollider>().enabled = false;
+        RodarPartida(ate: "Volta");
+        Rodar("A *51", "S *17", "M", "S *45");
+        Construcao fantasma = Serradeira.slotPrefabEstrutura.GetChild(0).GetComponent<Construcao>();
+        Assert.True(fantasma.espacoOK);
+        Rodar("W *3");
+        Assert.False(fantasma.espacoOK);
+    }
+
+    [Fact]
+    public void CarregandoEstrutura_ENaMesaVaziaOuNoClienteNaoFazNada()
+    {
+        RodarPartida(ate: "Bancada");
+        Rodar("S *46", "E", "", "M", "*2", "A *50", "S", "*10", "E", "*2");
+        Assert.True(Objeto<DescarregarCarga>("Polidora").item == null);
+        Rodar("D *50", "W *50", "*10", "E", "*2");
+        Assert.True(Objeto<NPCController>("Cliente(Clone)").item == null);
+    }
+
+    [Fact]
     public void Piso_TresCimentosEDepoisEConstroi()
     {
         Rodar("W LeftShift *37", "D LeftShift *33");

@@ -83,6 +83,25 @@ public class InventarioTests : TesteDeJogo
     }
 
     [Fact]
+    public void Transferir_PilhaNegativaDoConsertoQueZeraSomeDosDoisLados()
+    {
+        Reparo reparo = GameController.gameController.listaItem[0].tarefas.tarefaReparo;
+        reparo.listaRecursosNecessarios[0].quantidade = 4;
+        reparo.listaRecursosNecessarios[1].quantidade = 2;
+        foreach (string coletavel in new[] { "ColetavelMadeira", "ColetavelMetal" })
+            Object.Instantiate(GameObject.Find(coletavel)).transform.position = new Vector3(1.6f, 0f, 1f);
+        RodarPartida(ate: "Conserto");
+        Rodar("R *205", "*2");
+        Assert.Equal(-2, RecursoDe(Bancada, Tipo.Madeira).quantidade);
+        Rodar("click:Canvas/InventarioEstrutura/Conteudo/0", "T", "F", "A *10", "E", "*2");
+        Assert.Null(RecursoDoJogador(Tipo.Madeira));
+        Assert.Equal(1, RecursoDoJogador(Tipo.Metal).quantidade);
+        Rodar("D *10", "S", "*10", "F", "click:Canvas/InventarioPlayer/Conteudo/1", "T", "*2");
+        Assert.Empty(Bancada.listaRecursos);
+        Assert.Equal(0, Bancada.transfInventario.childCount);
+    }
+
+    [Fact]
     public void Transferir_SemSlotSelecionadoNadaMuda()
     {
         RodarPartida(ate: "Bancada");
@@ -100,6 +119,10 @@ public class InventarioTests : TesteDeJogo
         Rodar("F");
         Assert.Equal(1, Inventario.inventario.contentEstrutura.childCount);
         Assert.Equal("2", Inventario.inventario.contentEstrutura.GetChild(0).GetComponent<SlotInventarioUI>().textQtd.text);
+        Rodar("I", "W *10", "S *10", "*10", "F", "*2");
+        Assert.Equal(1, Inventario.inventario.contentEstrutura.childCount);
+        Rodar("F", "I", "click:Canvas/InventarioPlayer/Conteudo/0", "T", "I", "", "F", "*2");
+        Assert.Equal(2, Inventario.inventario.contentEstrutura.childCount);
     }
 
     [Fact]

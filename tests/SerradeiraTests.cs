@@ -27,6 +27,20 @@ public class SerradeiraTests : TesteDeJogo
     }
 
     [Fact]
+    public void Serradeira_SoAAbertaCorta_EOCorteTerminaComOutraAberta()
+    {
+        RodarPartida(ate: "Volta");
+        Rodar("A *51", "S *17", "F", "click:Canvas/InventarioPlayer/Conteudo/2", "T", "F");
+        Estrutura outra = Object.Instantiate(Serradeira);
+        outra.transform.position = new Vector3(-4.6f, 0f, 1.6f);
+        Rodar("", "E", "*80", "E", "D *8", "*5", "F", "*80");
+        Assert.True(Inventario.inventario.estrutura == outra);
+        Assert.Equal(2, RecursoDe(outra, Tipo.Galho).quantidade);
+        Assert.Equal(2, RecursoDe(Serradeira, Tipo.Madeira).quantidade);
+        Assert.True(Serradeira.slotPrefabEstrutura.GetChild(0).GetComponent<Serradeira>().boolAnimacaoTerminou);
+    }
+
+    [Fact]
     public void Serradeira_SoCortaDepoisDoFimDoCorte_SomaNaMadeira_EOUltimoGalhoSome()
     {
         RodarPartida(ate: "Volta");

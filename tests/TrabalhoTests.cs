@@ -27,6 +27,19 @@ public class TrabalhoTests : TesteDeJogo
     }
 
     [Fact]
+    public void Conserto_SoABancadaAbertaConserta_EUmaBancadaLevadaIgnoraAAberta()
+    {
+        RodarPartida(ate: "Conserto");
+        Estrutura outra = Object.Instantiate(Objeto<Estrutura>("Bancada"));
+        outra.transform.position = new Vector3(0f, 0f, 4.2f);
+        Rodar("R *205", "*2");
+        Assert.True(outra.GetComponent<DescarregarCarga>().item.isBroken);
+        Assert.Equal(2, outra.listaRecursos.Count);
+        Rodar("F", "M", "S *20", "*2");
+        Assert.True(Inventario.inventario.estrutura == outra);
+    }
+
+    [Fact]
     public void Conserto_NaoFicaProntoFaltandoUmTipoDeRecurso()
     {
         RodarPartida(ate: "Bancada");
@@ -64,6 +77,16 @@ public class TrabalhoTests : TesteDeJogo
         Assert.Equal(0.2135991f, item.GetComponent<MeshRenderer>().sharedMaterial.GetColor("_BaseColor").r, 4);
         foreach (string texto in new[] { "Aperte R para pintar", "Tarefas/Total: 45" })
             Assert.Contains(texto, Tela);
+    }
+
+    [Fact]
+    public void PolirEPintar_RComOutraEstruturaAbertaLigaAMaquinaDaPropriaMesa()
+    {
+        RodarPartida(ate: "Polidora");
+        Rodar("A *50", "S *8", "E", "A *50", "S *2", "*10", "R", "*110");
+        Assert.True(Mesa("Polidora").item.isPolished);
+        Rodar("D *50", "S", "*10", "E", "A *50", "S", "*10", "E", "D *50", "S", "*10", "R", "*110");
+        Assert.True(Mesa("Pintura").item.isPainted);
     }
 
     [Fact]
