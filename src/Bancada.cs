@@ -34,13 +34,13 @@ public class Bancada : MonoBehaviour
             Player.player.darMarretada = true;
             // Adds 0.005 per frame, so a full repair takes 200 frames of holding R, and wall-clock
             // time depends on frame rate.
-            cargaEstrutura.item.GetComponent<Item>().porcentagemReparo += 0.005f;
+            cargaEstrutura.item.porcentagemReparo += 0.005f;
             Inventario.inventario.BarraProgressoReparo(cargaEstrutura.Canvastarget, 
-                                cargaEstrutura.item.GetComponent<Item>().porcentagemReparo);
-            if (cargaEstrutura.item.GetComponent<Item>().porcentagemReparo >= 1){
+                                cargaEstrutura.item.porcentagemReparo);
+            if (cargaEstrutura.item.porcentagemReparo >= 1){
                 // Clamped so the progress bar never shows more than full.
-                cargaEstrutura.item.GetComponent<Item>().porcentagemReparo = 1;
-                cargaEstrutura.item.GetComponent<Item>().isBroken = false;
+                cargaEstrutura.item.porcentagemReparo = 1;
+                cargaEstrutura.item.isBroken = false;
                 cargaEstrutura.item.tarefas.tarefaReparo.reparado = true;
                 // Resources are only subtracted once the repair completes, not while it is in
                 // progress.

@@ -99,7 +99,7 @@ public class Estrutura : MonoBehaviour
                 if (cargaEstrutura.item == null){
                     return;
                 }
-                if (cargaEstrutura.item.GetComponent<Item>().isBroken){ //verifica se o item esta quebrado
+                if (cargaEstrutura.item.isBroken){ //verifica se o item esta quebrado
                     if (cargaEstrutura.item.tarefas.tarefaReparo.pronto_p_reparar){
                         GameController.gameController.EnviarMensagemRegra("Consertar pressione R");
                         // GetKey, not GetKeyDown, so repair only advances while R is held.

@@ -160,7 +160,7 @@ public class Inventario : MonoBehaviour
             go.GetComponent<SlotInventarioUI>().recurso = Recurso;
             go.GetComponent<SlotInventarioUI>().textQtd.text = Recurso.quantidade.ToString();
             go.GetComponent<SlotInventarioUI>().image.sprite = Recurso.sprite;
-            go.GetComponent<SlotInventarioUI>().inventario = transform.GetComponent<Inventario>();
+            go.GetComponent<SlotInventarioUI>().inventario = this;
             Recurso.transform.SetParent(transfInventario);
             listaRecursos.Add(Recurso);
             slotSelecionadoEstrutura = null;
@@ -286,7 +286,7 @@ public class Inventario : MonoBehaviour
             go.GetComponent<SlotInventarioUI>().recurso.slotInventarioUI = go.GetComponent<SlotInventarioUI>();
             go.GetComponent<SlotInventarioUI>().textQtd.text = estrutura.listaRecursos[i].quantidade.ToString();
             go.GetComponent<SlotInventarioUI>().image.sprite = estrutura.listaRecursos[i].sprite;
-            go.GetComponent<SlotInventarioUI>().inventario = transform.GetComponent<Inventario>();
+            go.GetComponent<SlotInventarioUI>().inventario = this;
             go.GetComponent<SlotInventarioUI>().btnUIEstrutura = true;
         }
     }
@@ -332,9 +332,9 @@ public class Inventario : MonoBehaviour
             Item item = estrutura.GetComponent<DescarregarCarga>().item;
             if(item.tarefas != null)
             {
-                if(item.tarefas.tarefaReparo != null && item.tarefas.tarefaReparo.GetComponent<Reparo>().listaRecursosNecessarios != null ) //tarefa reparar
+                if(item.tarefas.tarefaReparo != null && item.tarefas.tarefaReparo.listaRecursosNecessarios != null ) //tarefa reparar
                 {
-                    List<RecursosNecessariosUI> listaRecursosNecessarios = item.tarefas.tarefaReparo.GetComponent<Reparo>().listaRecursosNecessarios;
+                    List<RecursosNecessariosUI> listaRecursosNecessarios = item.tarefas.tarefaReparo.listaRecursosNecessarios;
                     if(item.tarefas.tarefaReparo.reparado)
                     {
                         InstanciaTextUITarefa($"Consertado R$ {item.tarefas.tarefaReparo.recompensa}", item.tarefas.tarefaReparo.reparado, false, false);
@@ -367,12 +367,12 @@ public class Inventario : MonoBehaviour
                                 if(porcentCriterios == listaRecursosNecessarios.Count){ //paga UI essa UI e aperta botao de reparar
                                     pagUIOK = true;
                                 }
-                                item.tarefas.tarefaReparo.GetComponent<Reparo>().pronto_p_reparar = pagUIOK;
+                                item.tarefas.tarefaReparo.pronto_p_reparar = pagUIOK;
                                 InstanciaTextUITarefa($"  {listaRecursosNecessarios[i].tipoRecurso}: {qtd}/{listaRecursosNecessarios[i].quantidade}", criaterioPago, true, false);    
                              }
                         }else{
                             InstanciaTextUITarefa($"Reparo R${item.tarefas.tarefaReparo.recompensa}", false, false, true);
-                            item.tarefas.tarefaReparo.GetComponent<Reparo>().pronto_p_reparar = true; //paga UI essa UI e aperta botao de reparar
+                            item.tarefas.tarefaReparo.pronto_p_reparar = true; //paga UI essa UI e aperta botao de reparar
                         }
                     }
                 }

@@ -20,7 +20,7 @@ public class MaquinaPintar : MonoBehaviour
         // Expects the Estrutura two levels up and the plate at a fixed child path, and it
         // registers that plate as the structure's item spot.
         estrutura = transform.parent.parent.GetComponent<Estrutura>();
-        slotPrato = transform.GetChild(4).GetChild(0).GetChild(0).transform;
+        slotPrato = transform.GetChild(4).GetChild(0).GetChild(0);
         estrutura.GetComponent<DescarregarCarga>().itemPrefab3D = slotPrato;
     }
 

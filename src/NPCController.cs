@@ -100,14 +100,14 @@ public class NPCController : MonoBehaviour
             {
                 if (item.isBroken)
                 {
-                    GameObject gameObject = Instantiate(item.prefab3dBroken, slotItemPrefab3D) as GameObject;
+                    GameObject gameObject = Instantiate(item.prefab3dBroken, slotItemPrefab3D);
                     // The spawned prop reuses the item's shared material, so both render with the
                     // same material asset.
                     gameObject.GetComponent<MeshRenderer>().sharedMaterial = item.GetComponent<MeshRenderer>().sharedMaterial;
                 }
                 else
                 {
-                    GameObject gameObject = Instantiate(item.prefab3dNormal, slotItemPrefab3D) as GameObject;
+                    GameObject gameObject = Instantiate(item.prefab3dNormal, slotItemPrefab3D);
                     gameObject.GetComponent<MeshRenderer>().sharedMaterial = item.GetComponent<MeshRenderer>().sharedMaterial;
                 }
             }
@@ -163,7 +163,7 @@ public class NPCController : MonoBehaviour
             npc.voltarTrajeto = true;
             npc.isMoving = true;
             npc.posTransfDestino = 0;
-            npc.moveTarget = npc.TransfRota.GetChild(npc.posTransfDestino).transform.position;
+            npc.moveTarget = npc.TransfRota.GetChild(npc.posTransfDestino).position;
             CaraBravo = true;
         }
     }
@@ -186,7 +186,7 @@ public class NPCController : MonoBehaviour
                     }
                     if (npc.aguardar == false && npc.posTransfDestino < npc.TransfRota.childCount)
                     {
-                        npc.moveTarget = npc.TransfRota.GetChild(npc.posTransfDestino).transform.position;
+                        npc.moveTarget = npc.TransfRota.GetChild(npc.posTransfDestino).position;
 
                     }
                     // At the end of the route the NPC stays idle (aguardar) and its patience
@@ -203,7 +203,7 @@ public class NPCController : MonoBehaviour
                     // Decrements before reading the child, so the walk back targets indices
                     // count-1 down to 0. Reaching 0 ends the return.
                     npc.posTransfDestino -= 1;
-                    npc.moveTarget = npc.TransfRota.GetChild(npc.posTransfDestino).transform.position;
+                    npc.moveTarget = npc.TransfRota.GetChild(npc.posTransfDestino).position;
                     if (npc.posTransfDestino == 0)
                     {
                         npc.voltarTrajeto = false;
@@ -225,7 +225,7 @@ public class NPCController : MonoBehaviour
             {
                 // The target point is flattened to y = 0, so the rotation is taken from that
                 // flattened point and not from moveTarget.
-                Quaternion targetRotation = Quaternion.LookRotation(new Vector3(npc.TransfRota.GetChild(npc.posTransfDestino).transform.position.x, 0, npc.TransfRota.GetChild(npc.posTransfDestino).transform.position.z) - transform.position);
+                Quaternion targetRotation = Quaternion.LookRotation(new Vector3(npc.TransfRota.GetChild(npc.posTransfDestino).position.x, 0, npc.TransfRota.GetChild(npc.posTransfDestino).position.z) - transform.position);
                 transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, 0.2f); // Ajuste o fator de rotação conforme necessário
             }
             bool haNPCAFrente = IdentificaNPCAFrente();

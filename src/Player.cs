@@ -117,7 +117,7 @@ public class Player : MonoBehaviour
             animator.SetBool("hit marreta", true);
             // The right hand is expected to have one permanent child, so a count of 1 means no
             // hammer yet and a count above 1 means index 1 is the spawned hammer.
-            if (transfMaoDireita.transform.childCount == 1)
+            if (transfMaoDireita.childCount == 1)
             {
                 Instantiate(GameController.gameController.marreta, transfMaoDireita);
             }
@@ -125,9 +125,9 @@ public class Player : MonoBehaviour
         else
         {
             animator.SetBool("hit marreta", false);
-            if (transfMaoDireita.transform.childCount > 1)
+            if (transfMaoDireita.childCount > 1)
             {
-                Destroy(transfMaoDireita.transform.GetChild(1).gameObject);
+                Destroy(transfMaoDireita.GetChild(1).gameObject);
             }
         }
         animator.SetBool("carrying objects", carryingObjects);
@@ -167,7 +167,7 @@ public class Player : MonoBehaviour
                     // customer's item.
                     if (npcScript.item != null && carryingObjects == false && npcScript.missaoCumprida == false)
                     {
-                        GameObject gameObject = Instantiate(npcScript.item.gameObject, transfItemNaMao) as GameObject;
+                        GameObject gameObject = Instantiate(npcScript.item.gameObject, transfItemNaMao);
                         gameObject.name = npcScript.item.itemName;
                         Item item = gameObject.GetComponent<Item>();
                         npcScript.emAtendimento = true;
@@ -191,7 +191,7 @@ public class Player : MonoBehaviour
                     {
 
 
-                        GameObject gameObject = Instantiate(itemNaMao.gameObject, npcScript.slotItemMao) as GameObject;
+                        GameObject gameObject = Instantiate(itemNaMao.gameObject, npcScript.slotItemMao);
                         npcScript.item = gameObject.GetComponent<Item>();
                         npcScript.item.itemName = itemNaMao.itemName;
                         npcScript.item.prefab3dNormal = itemNaMao.prefab3dNormal;
@@ -252,13 +252,13 @@ public class Player : MonoBehaviour
                 {
                     if (itemNaMao.isBroken)
                     {
-                        GameObject gameObject = Instantiate(itemNaMao.prefab3dBroken, itemPrefab3D) as GameObject;
+                        GameObject gameObject = Instantiate(itemNaMao.prefab3dBroken, itemPrefab3D);
                         gameObject.GetComponent<MeshRenderer>().sharedMaterial = itemNaMao.GetComponent<MeshRenderer>().sharedMaterial;
                         gameObject.name = itemNaMao.itemName;
                     }
                     else
                     {
-                        GameObject gameObject = Instantiate(itemNaMao.prefab3dNormal, itemPrefab3D) as GameObject;
+                        GameObject gameObject = Instantiate(itemNaMao.prefab3dNormal, itemPrefab3D);
                         gameObject.GetComponent<MeshRenderer>().sharedMaterial = itemNaMao.GetComponent<MeshRenderer>().sharedMaterial;
                         gameObject.name = itemNaMao.itemName;
                     }
@@ -281,7 +281,7 @@ public class Player : MonoBehaviour
                     if (Input.GetKeyDown(KeyCode.E))
                     {
                         var descarregarCarga = hit.collider.GetComponent<DescarregarCarga>();
-                        GameObject gameObject = Instantiate(itemNaMao.gameObject, descarregarCarga.transfItemMesa) as GameObject;
+                        GameObject gameObject = Instantiate(itemNaMao.gameObject, descarregarCarga.transfItemMesa);
                         gameObject.name = itemNaMao.itemName;
                         Item item = gameObject.GetComponent<Item>();
 
@@ -319,7 +319,7 @@ public class Player : MonoBehaviour
                     Item item = hit.collider.GetComponent<DescarregarCarga>().item;
                     if (Input.GetKeyDown(KeyCode.E))
                     {
-                        GameObject gameObject = Instantiate(item.gameObject, transfItemNaMao) as GameObject;
+                        GameObject gameObject = Instantiate(item.gameObject, transfItemNaMao);
                         Item itemGO = gameObject.GetComponent<Item>();
 
                         itemGO.itemName = item.itemName;
@@ -401,7 +401,7 @@ public class Player : MonoBehaviour
                         estrutura.gameObject.transform.localPosition = new Vector3(0, 0, 0);
                         estrutura.gameObject.transform.eulerAngles = new Vector3(0, 0, 0);
                         estrutura.gameObject.transform.SetParent(null);
-                        estrutura.transform.position = construcao.posEstrutura.transform.position;
+                        estrutura.transform.position = construcao.posEstrutura.position;
                         //ARREMATE FINAL DA MOVIMENTACAO DA ESTRUTURA
                         estrutura.movendoEstrutura = false;
 
