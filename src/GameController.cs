@@ -106,7 +106,7 @@ public class GameController : MonoBehaviour
     void Start()
     {
         // Spawns a first customer immediately; it needs at least one route and one item.
-        Instanciarcliente(cliente1, RotasCliente[0], listaItem[0]);
+        InstanciarCliente(cliente1, RotasCliente[0], listaItem[0]);
     }
 
     void Update()
@@ -156,11 +156,11 @@ public class GameController : MonoBehaviour
         if (timerInstantCliente >= intervaloInstancCliente){
             // Range with int arguments excludes the max, so any route and item index may be
             // chosen.
-            Instanciarcliente(cliente1, RotasCliente[UnityEngine.Random.Range(0, RotasCliente.Count)], listaItem[UnityEngine.Random.Range(0, listaItem.Count)]);
+            InstanciarCliente(cliente1, RotasCliente[UnityEngine.Random.Range(0, RotasCliente.Count)], listaItem[UnityEngine.Random.Range(0, listaItem.Count)]);
             timerInstantCliente = 0;
         }
     }
-    void Instanciarcliente(GameObject clienteModel, Transform rota, Item item){
+    void InstanciarCliente(GameObject clienteModel, Transform rota, Item item){
         if (!instanciarClientes){
             return;
         }
@@ -174,13 +174,13 @@ public class GameController : MonoBehaviour
     /// <summary>
     /// Only NPC customers are handled; when player is not null nothing happens.
     /// </summary>
-    public static void addItemInventario(Player player, NPCController nPCController, Item item){
+    public static void addItemInventario(Player player, NPCController npcController, Item item){
 
         if (player == null){
             // Fields are copied explicitly onto the instance so it matches the catalogue entry.
-            GameObject GOobjInstan = Instantiate(item.gameObject, nPCController.slotItemMao);
-            GOobjInstan.name = item.itemName;
-            Item itemInventario = GOobjInstan.GetComponent<Item>();
+            GameObject objetoInstanciado = Instantiate(item.gameObject, npcController.slotItemMao);
+            objetoInstanciado.name = item.itemName;
+            Item itemInventario = objetoInstanciado.GetComponent<Item>();
             itemInventario.itemName = item.itemName;
             itemInventario.prefab3dNormal = item.prefab3dNormal; //itemInventario fica com os objetos da lista
             itemInventario.prefab3dBroken = item.prefab3dBroken;
@@ -196,7 +196,7 @@ public class GameController : MonoBehaviour
             // shares the asset.
             Material mat = Instantiate(item.prefab3dNormal.GetComponent<MeshRenderer>().sharedMaterial);
             itemInventario.gameObject.GetComponent<MeshRenderer>().sharedMaterial = mat;
-            nPCController.item = itemInventario;
+            npcController.item = itemInventario;
         }
     } 
     public void MostrarCaraBravo(Transform target){
@@ -212,8 +212,8 @@ public class GameController : MonoBehaviour
             return;
         }
 
-        Vector3 menuPosition = Camera.main.WorldToScreenPoint(posBarraCaraBravo.position); 
-        canvasCaraBravo.position = menuPosition;
+        Vector3 caraBravoPosition = Camera.main.WorldToScreenPoint(posBarraCaraBravo.position); 
+        canvasCaraBravo.position = caraBravoPosition;
 
         timerUpdatingCaraBravo += Time.deltaTime;
         // The angry face stays for 2 seconds after the last call.
@@ -228,9 +228,9 @@ public class GameController : MonoBehaviour
         textCarteiraPlayer.text = "Grana: " + CarteiraPlayer.ToString();
         // Spawns a floating text copy for each change in money.
         textMensagemEvento.SetActive(true);
-        GameObject gameObject = Instantiate(textMensagemEvento, CanvasUI);
-        gameObject.GetComponent<Text>().text = valor.ToString() + "+";
-        gameObject.GetComponent<Text>().color = new Color(240f / 255f, 240f/255, 120f/255f); //amarelinho decepcionad
+        GameObject copiaMensagem = Instantiate(textMensagemEvento, CanvasUI);
+        copiaMensagem.GetComponent<Text>().text = valor.ToString() + "+";
+        copiaMensagem.GetComponent<Text>().color = new Color(240f / 255f, 240f/255, 120f/255f); //amarelinho decepcionad
     }
     public void EnviarMensagemEvento(string mensagemEvento, Color corTexto)
     {
@@ -239,9 +239,9 @@ public class GameController : MonoBehaviour
             stringMensagemEvento = mensagemEvento;
             textMensagemEvento.SetActive(true);
             timerUpdatingMensagemEvento = 0;
-            GameObject gameObject = Instantiate(textMensagemEvento, CanvasUI);
-            gameObject.GetComponent<Text>().text = mensagemEvento;
-            gameObject.GetComponent<Text>().color = corTexto;
+            GameObject copiaMensagem = Instantiate(textMensagemEvento, CanvasUI);
+            copiaMensagem.GetComponent<Text>().text = mensagemEvento;
+            copiaMensagem.GetComponent<Text>().color = corTexto;
         }
     }
     void ExibirMensagemEvento()

@@ -100,15 +100,15 @@ public class NPCController : MonoBehaviour
             {
                 if (item.isBroken)
                 {
-                    GameObject gameObject = Instantiate(item.prefab3dBroken, slotItemPrefab3D);
+                    GameObject objetoInstanciado = Instantiate(item.prefab3dBroken, slotItemPrefab3D);
                     // The spawned prop reuses the item's shared material, so both render with the
                     // same material asset.
-                    gameObject.GetComponent<MeshRenderer>().sharedMaterial = item.GetComponent<MeshRenderer>().sharedMaterial;
+                    objetoInstanciado.GetComponent<MeshRenderer>().sharedMaterial = item.GetComponent<MeshRenderer>().sharedMaterial;
                 }
                 else
                 {
-                    GameObject gameObject = Instantiate(item.prefab3dNormal, slotItemPrefab3D);
-                    gameObject.GetComponent<MeshRenderer>().sharedMaterial = item.GetComponent<MeshRenderer>().sharedMaterial;
+                    GameObject objetoInstanciado = Instantiate(item.prefab3dNormal, slotItemPrefab3D);
+                    objetoInstanciado.GetComponent<MeshRenderer>().sharedMaterial = item.GetComponent<MeshRenderer>().sharedMaterial;
                 }
             }
         }

@@ -167,9 +167,9 @@ public class Player : MonoBehaviour
                     // customer's item.
                     if (npcScript.item != null && carryingObjects == false && npcScript.missaoCumprida == false)
                     {
-                        GameObject gameObject = Instantiate(npcScript.item.gameObject, transfItemNaMao);
-                        gameObject.name = npcScript.item.itemName;
-                        Item item = gameObject.GetComponent<Item>();
+                        GameObject objetoInstanciado = Instantiate(npcScript.item.gameObject, transfItemNaMao);
+                        objetoInstanciado.name = npcScript.item.itemName;
+                        Item item = objetoInstanciado.GetComponent<Item>();
                         npcScript.emAtendimento = true;
                         item.itemName = npcScript.item.itemName;
                         item.prefab3dNormal = npcScript.item.prefab3dNormal;
@@ -191,8 +191,8 @@ public class Player : MonoBehaviour
                     {
 
 
-                        GameObject gameObject = Instantiate(itemNaMao.gameObject, npcScript.slotItemMao);
-                        npcScript.item = gameObject.GetComponent<Item>();
+                        GameObject objetoInstanciado = Instantiate(itemNaMao.gameObject, npcScript.slotItemMao);
+                        npcScript.item = objetoInstanciado.GetComponent<Item>();
                         npcScript.item.itemName = itemNaMao.itemName;
                         npcScript.item.prefab3dNormal = itemNaMao.prefab3dNormal;
                         npcScript.item.prefab3dBroken = itemNaMao.prefab3dBroken;
@@ -252,15 +252,15 @@ public class Player : MonoBehaviour
                 {
                     if (itemNaMao.isBroken)
                     {
-                        GameObject gameObject = Instantiate(itemNaMao.prefab3dBroken, itemPrefab3D);
-                        gameObject.GetComponent<MeshRenderer>().sharedMaterial = itemNaMao.GetComponent<MeshRenderer>().sharedMaterial;
-                        gameObject.name = itemNaMao.itemName;
+                        GameObject objetoInstanciado = Instantiate(itemNaMao.prefab3dBroken, itemPrefab3D);
+                        objetoInstanciado.GetComponent<MeshRenderer>().sharedMaterial = itemNaMao.GetComponent<MeshRenderer>().sharedMaterial;
+                        objetoInstanciado.name = itemNaMao.itemName;
                     }
                     else
                     {
-                        GameObject gameObject = Instantiate(itemNaMao.prefab3dNormal, itemPrefab3D);
-                        gameObject.GetComponent<MeshRenderer>().sharedMaterial = itemNaMao.GetComponent<MeshRenderer>().sharedMaterial;
-                        gameObject.name = itemNaMao.itemName;
+                        GameObject objetoInstanciado = Instantiate(itemNaMao.prefab3dNormal, itemPrefab3D);
+                        objetoInstanciado.GetComponent<MeshRenderer>().sharedMaterial = itemNaMao.GetComponent<MeshRenderer>().sharedMaterial;
+                        objetoInstanciado.name = itemNaMao.itemName;
                     }
                 }
             }
@@ -281,9 +281,9 @@ public class Player : MonoBehaviour
                     if (Input.GetKeyDown(KeyCode.E))
                     {
                         var descarregarCarga = hit.collider.GetComponent<DescarregarCarga>();
-                        GameObject gameObject = Instantiate(itemNaMao.gameObject, descarregarCarga.transfItemMesa);
-                        gameObject.name = itemNaMao.itemName;
-                        Item item = gameObject.GetComponent<Item>();
+                        GameObject objetoInstanciado = Instantiate(itemNaMao.gameObject, descarregarCarga.transfItemMesa);
+                        objetoInstanciado.name = itemNaMao.itemName;
+                        Item item = objetoInstanciado.GetComponent<Item>();
 
                         item.itemName = itemNaMao.itemName;
                         item.prefab3dNormal = itemNaMao.prefab3dNormal;
@@ -319,8 +319,8 @@ public class Player : MonoBehaviour
                     Item item = hit.collider.GetComponent<DescarregarCarga>().item;
                     if (Input.GetKeyDown(KeyCode.E))
                     {
-                        GameObject gameObject = Instantiate(item.gameObject, transfItemNaMao);
-                        Item itemGO = gameObject.GetComponent<Item>();
+                        GameObject objetoInstanciado = Instantiate(item.gameObject, transfItemNaMao);
+                        Item itemGO = objetoInstanciado.GetComponent<Item>();
 
                         itemGO.itemName = item.itemName;
                         itemGO.prefab3dNormal = item.prefab3dNormal;
