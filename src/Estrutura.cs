@@ -126,9 +126,8 @@ public class Estrutura : MonoBehaviour
             if (Inventario.inventario.estrutura == null){
                 return;
             }
-            int? nDaLista;
-            // Galho is the only resource the saw accepts; nDaLista is not used after this check.
-            if (VerificaSeContemRecursoEstrutura(GameController.Recurso.Galho, out nDaLista)){ //verifica se tem galho dentro apenas
+            // Galho is the only resource the saw accepts.
+            if (VerificaSeContemRecursoEstrutura(GameController.Recurso.Galho, out _)){ //verifica se tem galho dentro apenas
                 if (Inventario.inventario.estrutura == this){
                     // A new cut can only be started after the previous animation has finished.
                     if (slotPrefabEstrutura.GetChild(0).GetComponent<Serradeira>().boolAnimacaoTerminou){
@@ -195,13 +194,13 @@ public class Estrutura : MonoBehaviour
     /// Returns the first entry matching the type and its index; null list or no match gives false
     /// with a null index.
     /// </summary>
-    public bool VerificaSeContemRecursoEstrutura(GameController.Recurso Recurso, out int? nDaLista){
+    public bool VerificaSeContemRecursoEstrutura(GameController.Recurso tipoRecurso, out int? nDaLista){
 
         if (listaRecursos != null){
 
             if (listaRecursos.Count > 0){
                 for (int n = 0; n < listaRecursos.Count; n++){
-                    if (Recurso == listaRecursos[n].tipoRecurso){
+                    if (tipoRecurso == listaRecursos[n].tipoRecurso){
                         nDaLista = n;
                         return true;
                     }
@@ -215,13 +214,13 @@ public class Estrutura : MonoBehaviour
         }
     }
 
-    public void SubtraiRecursosEstrutura(List<RecursosNecessariosUI> RecursosObjeto){
-        for (int recursosNecessarios  = 0; recursosNecessarios < RecursosObjeto.Count; recursosNecessarios ++){
+    public void SubtraiRecursosEstrutura(List<RecursosNecessariosUI> recursosObjeto){
+        for (int recursosNecessarios  = 0; recursosNecessarios < recursosObjeto.Count; recursosNecessarios ++){
             for (int recursosEstrutura  = 0; recursosEstrutura < listaRecursos.Count; recursosEstrutura ++){
-                if (RecursosObjeto[recursosNecessarios].tipoRecurso == listaRecursos[recursosEstrutura].tipoRecurso){
+                if (recursosObjeto[recursosNecessarios].tipoRecurso == listaRecursos[recursosEstrutura].tipoRecurso){
                     // Only the first stock entry of each required type is reduced; the amount can
                     // go negative, and only an exact zero removes the entry.
-                    listaRecursos[recursosEstrutura].quantidade -= RecursosObjeto[recursosNecessarios].quantidade;
+                    listaRecursos[recursosEstrutura].quantidade -= recursosObjeto[recursosNecessarios].quantidade;
                     listaRecursos[recursosEstrutura].slotInventarioUI.textQtd.text    //atualiza qtd na UI.
                                                     = listaRecursos[recursosEstrutura].quantidade.ToString();
 

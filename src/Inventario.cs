@@ -117,12 +117,12 @@ public class Inventario : MonoBehaviour
     /// is then destroyed after the merge. A negative quantidade can bring an existing stack to 0,
     /// and that stack is then removed.
     /// </summary>
-    public void AdicionarItemInventario(Recurso Recurso, bool boolEstrutura) //adiciona recurso no inventario
+    public void AdicionarRecursoInventario(Recurso recurso, bool boolEstrutura) //adiciona recurso no inventario
     {
         bool recursoJaExisteNoInventario = false;
         foreach(Recurso r in listaRecursos){
-            if(r.tipoRecurso == Recurso.tipoRecurso){
-                r.quantidade += Recurso.quantidade;
+            if(r.tipoRecurso == recurso.tipoRecurso){
+                r.quantidade += recurso.quantidade;
                 r.slotInventarioUI.textQtd.text = r.quantidade.ToString();
             
                 // A matching type appears once in the list, so the loop stops after it (the stack
@@ -135,9 +135,9 @@ public class Inventario : MonoBehaviour
                 }
                 
                 if(boolEstrutura){
-                    Destroy(Recurso.slotInventarioUI.gameObject);
-                    Destroy(Recurso.gameObject);
-                    estrutura.listaRecursos.Remove(Recurso);
+                    Destroy(recurso.slotInventarioUI.gameObject);
+                    Destroy(recurso.gameObject);
+                    estrutura.listaRecursos.Remove(recurso);
                     slotSelecionadoEstrutura = null;
                 }
                 recursoJaExisteNoInventario = true;
@@ -151,18 +151,18 @@ public class Inventario : MonoBehaviour
             // object itself is reparented to the player below.
             if(estrutura != null && slotSelecionadoEstrutura != null) //transfere do inventario da estrutura
             {
-               Destroy(Recurso.slotInventarioUI.gameObject);
-                estrutura.listaRecursos.Remove(Recurso);
+               Destroy(recurso.slotInventarioUI.gameObject);
+                estrutura.listaRecursos.Remove(recurso);
             }
 
             GameObject go = Instantiate(GameController.gameController.slotInventarioUIPrefab, contentTransform);
-            Recurso.slotInventarioUI = go.GetComponent<SlotInventarioUI>();
-            go.GetComponent<SlotInventarioUI>().recurso = Recurso;
-            go.GetComponent<SlotInventarioUI>().textQtd.text = Recurso.quantidade.ToString();
-            go.GetComponent<SlotInventarioUI>().image.sprite = Recurso.sprite;
+            recurso.slotInventarioUI = go.GetComponent<SlotInventarioUI>();
+            go.GetComponent<SlotInventarioUI>().recurso = recurso;
+            go.GetComponent<SlotInventarioUI>().textQtd.text = recurso.quantidade.ToString();
+            go.GetComponent<SlotInventarioUI>().image.sprite = recurso.sprite;
             go.GetComponent<SlotInventarioUI>().inventario = this;
-            Recurso.transform.SetParent(transfInventario);
-            listaRecursos.Add(Recurso);
+            recurso.transform.SetParent(transfInventario);
+            listaRecursos.Add(recurso);
             slotSelecionadoEstrutura = null;
             slotSelecionado = null;
             UIMostraTarefas();
@@ -173,7 +173,7 @@ public class Inventario : MonoBehaviour
     /// Moves a player resource into the facing structure. A structure with no transfInventario
     /// refuses and shows a gray message.
     /// </summary>
-    void AdicionarRecursoInventarioEstrutura(Recurso Recurso)
+    void AdicionarRecursoInventarioEstrutura(Recurso recurso)
     {
         if(inventario.estrutura.transfInventario == null)
         {
@@ -182,8 +182,8 @@ public class Inventario : MonoBehaviour
         }
         bool recursoJaExisteNoInventario = false;
         foreach(Recurso r in estrutura.listaRecursos){
-            if(r.tipoRecurso == Recurso.tipoRecurso){
-                r.quantidade += Recurso.quantidade;
+            if(r.tipoRecurso == recurso.tipoRecurso){
+                r.quantidade += recurso.quantidade;
                 r.slotInventarioUI.textQtd.text = r.quantidade.ToString();
             
                 if (r.quantidade == 0){
@@ -193,9 +193,9 @@ public class Inventario : MonoBehaviour
                 }
                 // On a merge, the player's copy is removed and destroyed, because its quantity now
                 // lives in the structure stack.
-                listaRecursos.Remove(Recurso);
-                Destroy(Recurso.slotInventarioUI.gameObject);
-                Destroy(Recurso.gameObject);
+                listaRecursos.Remove(recurso);
+                Destroy(recurso.slotInventarioUI.gameObject);
+                Destroy(recurso.gameObject);
                 recursoJaExisteNoInventario = true;
                 break;
             }
@@ -206,30 +206,28 @@ public class Inventario : MonoBehaviour
             // A new type: the existing slot UI is moved to the structure panel and flagged with
             // btnUIEstrutura. With that panel closed it is destroyed, as closing does, and opening
             // rebuilds it.
-            Recurso recurso = Recurso;
-            SlotInventarioUI sItemPlayer = Recurso.slotInventarioUI;
+            SlotInventarioUI sItemPlayer = recurso.slotInventarioUI;
             sItemPlayer.transform.SetParent(contentEstrutura);
             if(!abrirInventarioEstrutura)
                 Destroy(sItemPlayer.gameObject);
-            recurso.slotInventarioUI = sItemPlayer;
             recurso.transform.SetParent(estrutura.transfInventario);
             sItemPlayer.recurso = recurso;
             sItemPlayer.btnUIEstrutura = true;
-            listaRecursos.Remove(Recurso);
+            listaRecursos.Remove(recurso);
             estrutura.listaRecursos.Add(recurso);
             UIMostraTarefas();
         }
     }
 
-    public void TransferirRecurso_Estrutura_p_Player(Recurso Recurso)
+    public void TransferirRecurso_Estrutura_p_Player(Recurso recurso)
     {
         //recurso que esta dentro da estrutura
-        AdicionarItemInventario(Recurso, true);
+        AdicionarRecursoInventario(recurso, true);
     }
 
-    public void TransferirRecurso_Player_p_Estrutura(Recurso Recurso)
+    public void TransferirRecurso_Player_p_Estrutura(Recurso recurso)
     {
-        AdicionarRecursoInventarioEstrutura(Recurso);
+        AdicionarRecursoInventarioEstrutura(recurso);
     }
 
     void AbrirInventarioEstrutura()
@@ -344,31 +342,31 @@ public class Inventario : MonoBehaviour
                         if(listaRecursosNecessarios.Count > 0)
                         {
                              InstanciaTextUITarefa($"Reparo R$ {item.tarefas.tarefaReparo.recompensa}", item.tarefas.tarefaReparo.reparado, false, true);
-                             // porcentCriterios counts the needed types found so far in the
+                             // criteriosPagos counts the needed types found so far in the
                              // structure. Readiness is decided on the last needed type, once all
                              // have been checked. Only presence counts here, not quantity: needing
                              // 3 metal with 1 stored still counts as met.
-                             int porcentCriterios = 0;
+                             int criteriosPagos = 0;
                              for(int i = 0; i < listaRecursosNecessarios.Count; i++) //recursos necessarios
                              {
                                 int qtd = 0;
-                                bool criaterioPago = false;
+                                bool criterioPago = false;
                                 for(int j = 0; j < estrutura.listaRecursos.Count; j++) //recursos do player
                                 {
                                     if(estrutura.listaRecursos[j].tipoRecurso == listaRecursosNecessarios[i].tipoRecurso)
                                     {
                                         qtd = estrutura.listaRecursos[j].quantidade;
-                                        porcentCriterios++;
-                                        criaterioPago = true;
+                                        criteriosPagos++;
+                                        criterioPago = true;
                                         break;
                                     }
                                 }
                                 bool pagUIOK = false;
-                                if(porcentCriterios == listaRecursosNecessarios.Count){ //paga UI essa UI e aperta botao de reparar
+                                if(criteriosPagos == listaRecursosNecessarios.Count){ //paga UI essa UI e aperta botao de reparar
                                     pagUIOK = true;
                                 }
                                 item.tarefas.tarefaReparo.pronto_p_reparar = pagUIOK;
-                                InstanciaTextUITarefa($"  {listaRecursosNecessarios[i].tipoRecurso}: {qtd}/{listaRecursosNecessarios[i].quantidade}", criaterioPago, true, false);    
+                                InstanciaTextUITarefa($"  {listaRecursosNecessarios[i].tipoRecurso}: {qtd}/{listaRecursosNecessarios[i].quantidade}", criterioPago, true, false);    
                              }
                         }else{
                             InstanciaTextUITarefa($"Reparo R${item.tarefas.tarefaReparo.recompensa}", false, false, true);

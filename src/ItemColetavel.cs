@@ -19,7 +19,7 @@ public class ItemColetavel : MonoBehaviour
             if(col.tag == "Player"){
                 GameController.gameController.EnviarMensagemRegra("Aperte E para coletar "+ recurso.name);
                 if(Input.GetKeyDown(KeyCode.E)){
-                    Player.player.GetComponent<Inventario>().AdicionarItemInventario(recurso, false);
+                    Player.player.GetComponent<Inventario>().AdicionarRecursoInventario(recurso, false);
                     GameController.gameController.EnviarMensagemEvento($"Coletou {recurso.quantidade} {recurso.name}", Color.green);
                     Destroy(this.gameObject);
                 }

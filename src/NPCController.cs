@@ -265,11 +265,11 @@ public class NPCController : MonoBehaviour
     {
         // Probes a 0.5 radius sphere one unit ahead along transform.forward and one up;
         // OnDrawGizmosSelected draws the same sphere.
-        Collider[] maxcolliders = Physics.OverlapSphere(transform.position + transform.forward + transform.up, 0.5f);
+        Collider[] hitColliders = Physics.OverlapSphere(transform.position + transform.forward + transform.up, 0.5f);
 
-        foreach (Collider hitcollider in maxcolliders)
+        foreach (Collider hitCollider in hitColliders)
         {
-            if (hitcollider.CompareTag("NPC"))
+            if (hitCollider.CompareTag("NPC"))
             {
                 return true;
             }

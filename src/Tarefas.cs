@@ -19,15 +19,15 @@ public class Tarefas : MonoBehaviour
     /// </summary>
     public void CalculaRecompensaTotal()
     {
-        int tempRepNec=0;
-        int tempPol=0;
-        int tempPin=0;
+        int recompensaReparo=0;
+        int recompensaPolimento=0;
+        int recompensaPintura=0;
 
         if (tarefaReparo != null)
         {
             if (tarefaReparo.reparado)
             {
-                tempRepNec = tarefaReparo.recompensa;
+                recompensaReparo = tarefaReparo.recompensa;
             }
             
         }
@@ -35,20 +35,20 @@ public class Tarefas : MonoBehaviour
         {
             if (tarefaPolimento.concluido)
             {
-                tempPol = tarefaPolimento.recompensa;
+                recompensaPolimento = tarefaPolimento.recompensa;
             }
         }
         if (tarefaPintura != null)
         {
             if (tarefaPintura.concluido)
             {
-                tempPin = tarefaPintura.recompensa;
+                recompensaPintura = tarefaPintura.recompensa;
             }
             
         }
 
         
-        recompensaTotal = tempRepNec + tempPol + tempPin;
+        recompensaTotal = recompensaReparo + recompensaPolimento + recompensaPintura;
         // Needs Inventario.inventario to be set.
         Inventario.inventario.textRecompensaTotal.text = recompensaTotal.ToString();
 
