@@ -61,6 +61,6 @@ public class Construcao : MonoBehaviour {
 
     private void OnDrawGizmos() {
         Gizmos.color = Color.red;
-        Gizmos.DrawWireCube(transform.position, new Vector3(1f, 1f, 1f));
+        Gizmos.DrawWireCube(transform.position, Vector3.one);
     }
 }

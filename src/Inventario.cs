@@ -402,11 +402,11 @@ public class Inventario : MonoBehaviour
             text.fontSize = 20;
         }
         if(qtdOK){
-            text.color = new Color(0,1,0,1);
+            text.color = Color.green;
         }else if(semCor){
-            text.color = new Color(1,1,1,1);
+            text.color = Color.white;
         }else{
-            text.color = new Color(1,0,0,1);
+            text.color = Color.red;
         }
     }
 
@@ -420,9 +420,9 @@ public class Inventario : MonoBehaviour
         TextMeshProUGUI text = Instantiate(textRecursosNecessarios, contentRecursosNecessarios);
         text.text = $"{tipoRecurso} {recursoExistente}/{recursoNecessario}";
         if(recursoExistente >= recursoNecessario){
-            text.color = new Color(0,1,0,1);
+            text.color = Color.green;
         }else{
-            text.color = new Color(1,0,0,1);
+            text.color = Color.red;
         }
     }
 

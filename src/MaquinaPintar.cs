@@ -29,11 +29,11 @@ public class MaquinaPintar : MonoBehaviour
         if(isPainted)
         {
             timer += Time.deltaTime;
-            slotPrato.eulerAngles += new Vector3(0f, 1f, 0f);
+            slotPrato.eulerAngles += Vector3.up;
             // This branch runs every frame until the 0.5 s coroutine clears isPainted. Painting
             // and UI refresh repeat during that time, and several coroutines get started.
             if(timer >= tempoPintura){
-                slotPrato.eulerAngles =  Vector3.Lerp(slotPrato.eulerAngles, new Vector3(0f, 1f, 0f), 0.1f);
+                slotPrato.eulerAngles =  Vector3.Lerp(slotPrato.eulerAngles, Vector3.up, 0.1f);
                 PintarObjeto();
                 if(estrutura.GetComponent<DescarregarCarga>().item.tarefas.tarefaPintura != null)
                 {

@@ -51,7 +51,7 @@ public class Player : MonoBehaviour
 
     void Update()
     {
-        Vector3 movement = new Vector3 (0f, 0f, 0f);
+        Vector3 movement = Vector3.zero;
         if (BloquearMovimentos() == false)
         {
             movement = MovimentoInputAxis();
@@ -398,8 +398,8 @@ public class Player : MonoBehaviour
                         posicionarEstrutura = false;
                         // Local transform is reset before unparenting, then the structure snaps to
                         // the Construcao's target point.
-                        estrutura.gameObject.transform.localPosition = new Vector3(0, 0, 0);
-                        estrutura.gameObject.transform.eulerAngles = new Vector3(0, 0, 0);
+                        estrutura.gameObject.transform.localPosition = Vector3.zero;
+                        estrutura.gameObject.transform.eulerAngles = Vector3.zero;
                         estrutura.gameObject.transform.SetParent(null);
                         estrutura.transform.position = construcao.posEstrutura.position;
                         //ARREMATE FINAL DA MOVIMENTACAO DA ESTRUTURA
@@ -429,7 +429,7 @@ public class Player : MonoBehaviour
         if (estruturaPrefab.childCount > 0 && estruturaPrefab.GetChild(0).GetComponent<Estrutura>())
         {
             // Keeps the carried structure at world rotation zero while the player turns.
-            estruturaPrefab.GetChild(0).GetComponent<Estrutura>().transform.eulerAngles = new Vector3(0, 0, 0);
+            estruturaPrefab.GetChild(0).GetComponent<Estrutura>().transform.eulerAngles = Vector3.zero;
         }
     }
 
